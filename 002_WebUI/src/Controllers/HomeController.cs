@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using AAPL.BAL.Services;
-using AAPL.Common;
-using AAPL.Common.DataShapes;
+using RA.BAL.Services;
+using RA.Common;
+using RA.Common.DataShapes;
 
 namespace WebUI.Controllers
 {
@@ -19,7 +19,7 @@ namespace WebUI.Controllers
             var categoryService = new CategoryService();
 
             var blogPostsForThisWeek =
-                blogService.GetPageOfBlogPostSearchResultsForWeek(sundayForThisWeek, pageSize.Value, pageIndex.Value, this.GetBlogPostSortOptionFromString(sortBy));
+                blogService.GetPageOfBlogPostSearchResultsForWeek(sundayForThisWeek, NullValues.NullGuid, pageSize.Value, pageIndex.Value, this.GetBlogPostSortOptionFromString(sortBy));
             var categoryList = categoryService.GetTopCategoryList(30);
 
             ViewData["Posts"] = blogPostsForThisWeek ?? new DataPage<BlogPostSearchResult>();
@@ -41,13 +41,13 @@ namespace WebUI.Controllers
             switch (sort)
             {
                 case "DATE":
-                    return BlogService.BlogPostSortOption.DatePostedDescending;
+                    return BlogService.BlogPostSortOption.ByDate;
                 case "BLOGNAME":
-                    return BlogService.BlogPostSortOption.BlogNameAscending;
+                    return BlogService.BlogPostSortOption.ByBlogName;
                 case "VOTE":
-                    return BlogService.BlogPostSortOption.NumberOfVotes;
+                    return BlogService.BlogPostSortOption.ByVote;
                 default:
-                    return BlogService.BlogPostSortOption.DatePostedDescending;
+                    return BlogService.BlogPostSortOption.ByDate;
             }
         }
     }

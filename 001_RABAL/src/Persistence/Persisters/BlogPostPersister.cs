@@ -53,7 +53,7 @@ namespace RA.BAL.Persistence.Persisters
             command.Parameters.Add(dao.CreateParameter("@PostUrl", newPost.PostUrl, 200));
             command.Parameters.Add(dao.CreateParameter("@PostTitle", newPost.PostTitle, 200));
             command.Parameters.Add(dao.CreateParameter("@PostSummary", newPost.PostSummary, 2000));
-            command.Parameters.Add(dao.CreateParameter("@AuthorName", newPost.PostUrl, 50));
+            command.Parameters.Add(dao.CreateParameter("@AuthorName", newPost.AuthorName, 50));
 
             dao.ExecuteNonQuery(command);
         }
@@ -82,7 +82,7 @@ namespace RA.BAL.Persistence.Persisters
             command.Parameters.Add(dao.CreateParameter("@PostTitle", dto.PostTitle, 200));
             command.Parameters.Add(dao.CreateParameter("@PostSummary", dto.PostSummary, 2000));
             command.Parameters.Add(dao.CreateParameter("@PostBody", dto.PostBody, 4000));
-            command.Parameters.Add(dao.CreateParameter("@AuthorName", dto.PostUrl, 50));
+            command.Parameters.Add(dao.CreateParameter("@AuthorName", dto.AuthorName, 50));
             command.Parameters.Add(dao.CreateParameter("@Score", dto.Score));
             
             dao.ExecuteNonQuery(command);

@@ -8,13 +8,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TELVEVIO.BAL.Persistence;
-using TELVEVIO.BAL.Persistence.Persisters;
-using TELVEVIO.Common.DataShapes;
+using RA.BAL.Persistence;
+using RA.BAL.Persistence.Persisters;
+using RA.Common.DataShapes;
 using System.Data.SqlClient;
-using TELVEVIO.Common;
+using RA.Common;
 
-namespace TELVEVIO.BAL.Services
+namespace RA.BAL.Services
 {
     public class CategoryService : ServiceBase
     {

@@ -1,0 +1,82 @@
+using System;
+using RA.BAL.Services;
+using RA.Common;
+using RA.Common.DataShapes;
+using Xunit;
+
+namespace RA.Tests
+{
+    public class BlogServiceTests : DatabaseTest
+    {
+        private readonly BlogService _blogService = new BlogService();
+
+        [Fact]
+        public void SavedPostComesBackWithItsAuthor()
+        {
+            BlogPost older = NewPost(Guid.NewGuid(), new DateTime(2009, 12, 1, 8, 0, 0), "older");
+            BlogPost newer = NewPost(older.BlogGuid, new DateTime(2009, 12, 2, 8, 0, 0), "newer");
+            _blogService.Save(older);
+            _blogService.Save(newer);
+
+            BlogPost read = _blogService.GetBlogPost(older.PostGuid);
+            Assert.Equal("older", read.PostTitle);
+            Assert.Equal("Ann", read.AuthorName);
+            Assert.Equal(older.PostedUtc, read.PostedUtc);
+            Assert.Equal(0, read.Score);
+            Assert.Equal(newer.PostGuid, _blogService.GetMostRecentBlogPost().PostGuid);
+        }
+
+        [Fact]
+        public void ScoreSavedTwiceReadsBackTheSecond()
+        {
+            Guid postGuid = Guid.NewGuid();
+            Assert.Equal(0, _blogService.GetBlogPostScore(postGuid));
+            _blogService.SaveBlogPostScore(postGuid, 3);
+            _blogService.SaveBlogPostScore(postGuid, 5);
+            Assert.Equal(5, _blogService.GetBlogPostScore(postGuid));
+        }
+
+        [Fact]
+        public void WeekPageHoldsThePostsWithTheirBlogScoreAndCategories()
+        {
+            Guid blogGuid = AddBlog("Ann", null);
+            CategoryService categoryService = new CategoryService();
+            Category news = categoryService.GetOrAddCategory("News");
+            BlogPost[] posts =
+            {
+                NewPost(blogGuid, new DateTime(2009, 11, 30), "monday"),
+                NewPost(blogGuid, new DateTime(2009, 12, 5), "saturday"),
+                NewPost(blogGuid, new DateTime(2009, 12, 7), "next week")
+            };
+            foreach (BlogPost post in posts)
+            {
+                _blogService.Save(post);
+                categoryService.SavePostCategory(post.PostGuid, news);
+            }
+            _blogService.SaveBlogPostScore(posts[0].PostGuid, 4);
+
+            DataPage<BlogPostSearchResult> page = _blogService.GetPageOfBlogPostSearchResultsForWeek(
+                new DateTime(2009, 12, 3), NullValues.NullGuid, 1, 0, BlogService.BlogPostSortOption.ByVote);
+
+            Assert.Equal(2, page.RecordCount);
+            BlogPostSearchResult top = Assert.Single(page.Data);
+            Assert.Equal("monday", top.PostTitle);
+            Assert.Equal(4, top.Score);
+            Assert.Equal("Ann", top.BlogName);
+            Assert.Equal("News", Assert.Single(top.Categories).CategoryName);
+        }
+
+        private static BlogPost NewPost(Guid blogGuid, DateTime postedUtc, string title)
+        {
+            return new BlogPost
+            {
+                BlogGuid = blogGuid,
+                PostedUtc = postedUtc,
+                PostTitle = title,
+                PostUrl = "http://127.0.0.1/" + title,
+                PostSummary = "about " + title,
+                AuthorName = "Ann"
+            };
+        }
+    }
+}
