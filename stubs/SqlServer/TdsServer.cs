@@ -368,9 +368,8 @@ namespace SqlServerStub
                     return value.Length == 8 ? BitConverter.ToDouble(value, 0) : BitConverter.ToSingle(value, 0);
                 case 0x26:
                 case 0x68:
-                    byte[] wide = new byte[8];
-                    Array.Copy(value, wide, value.Length);
-                    return BitConverter.ToInt64(wide, 0);
+                    return value.Length == 8 ? BitConverter.ToInt64(value, 0) : value.Length == 4 ? BitConverter.ToInt32(value, 0)
+                        : value.Length == 2 ? BitConverter.ToInt16(value, 0) : (long)value[0];
                 default:
                     throw new NotSupportedException("parameter type 0x" + type.ToString("X2"));
             }

@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using RA.BAL.Persistence.Persisters;
 using RA.BAL.Services;
 using RA.Common;
 using RA.Common.DataShapes;
@@ -24,6 +26,10 @@ namespace RA.Tests
             Assert.Equal(older.PostedUtc, read.PostedUtc);
             Assert.Equal(0, read.Score);
             Assert.Equal(newer.PostGuid, _blogService.GetMostRecentBlogPost().PostGuid);
+            Assert.Equal(new[] { "http://127.0.0.1/newer", "http://127.0.0.1/older" }, _blogService.GetListOfBlogPostUrls(older.BlogGuid));
+
+            _blogService.BlogPostPersister.Delete(older);
+            Assert.Null(_blogService.GetBlogPost(older.PostGuid));
         }
 
         [Fact]
@@ -64,6 +70,51 @@ namespace RA.Tests
             Assert.Equal(4, top.Score);
             Assert.Equal("Ann", top.BlogName);
             Assert.Equal("News", Assert.Single(top.Categories).CategoryName);
+        }
+
+        [Fact]
+        public void WeekPageOfOneCategoryLeavesTheOthersOut()
+        {
+            Guid blogGuid = AddBlog("Ann", null);
+            CategoryService categoryService = new CategoryService();
+            BlogPost news = NewPost(blogGuid, new DateTime(2009, 12, 1), "news");
+            BlogPost sport = NewPost(blogGuid, new DateTime(2009, 12, 2), "sport");
+            _blogService.Save(news);
+            _blogService.Save(sport);
+            categoryService.SavePostCategory(news.PostGuid, categoryService.GetOrAddCategory("News"));
+            categoryService.SavePostCategory(sport.PostGuid, categoryService.GetOrAddCategory("Sport"));
+
+            DataPage<BlogPostSearchResult> page = _blogService.GetPageOfBlogPostSearchResultsForWeek(new DateTime(2009, 12, 1),
+                categoryService.GetCategory("Sport").CategoryGuid, 20, 0, BlogService.BlogPostSortOption.ByDate);
+
+            Assert.Equal(1, page.RecordCount);
+            Assert.Equal("sport", Assert.Single(page.Data).PostTitle);
+        }
+
+        [Fact]
+        public void BlogProfilesComeInTheOrderAsked()
+        {
+            AddBlog("Ann", null);
+            AddBlog("Bob", null);
+            Assert.Equal(new[] { "Bob", "Ann" }, _blogService.GetListOfAllBlogProfiles(BlogService.BlogProfileSortOption.ByBlogName).Select(b => b.BlogName));
+            Assert.Equal(new[] { "Bob", "Ann" }, _blogService.GetListOfAllBlogProfiles(BlogService.BlogProfileSortOption.ByBlogId).Select(b => b.BlogName));
+        }
+
+        [Fact]
+        public void SubmittedBlogUrlIsStoredUpdatedAndDeleted()
+        {
+            SubmittedBlogUrl submitted = new SubmittedBlogUrl { BlogUrl = "http://127.0.0.1/new-blog", Status = 0, SubmittedOnUtc = new DateTime(2009, 12, 1) };
+            _blogService.Save(submitted);
+            Assert.Equal("http://127.0.0.1/new-blog", _blogService.GetSubmittedBlogUrl(submitted.Id).BlogUrl);
+
+            submitted.Status = 1;
+            _blogService.Save(submitted);
+            SubmittedBlogUrl read = _blogService.GetSubmittedBlogUrl(submitted.Id);
+            Assert.Equal(1, read.Status);
+            Assert.Equal(NullValues.NullGuid, read.SubmittedByUserGuid);
+
+            new SubmittedBlogUrlPersister().Delete(submitted);
+            Assert.Null(_blogService.GetSubmittedBlogUrl(submitted.Id));
         }
 
         private static BlogPost NewPost(Guid blogGuid, DateTime postedUtc, string title)

@@ -190,8 +190,8 @@ namespace RA.BAL.Services
         public Category GetOrAddCategory(string categoryName)
         {
             // Trimming happens before the comparison and before the value is stored, so " News "
-            // matches "News". The == comparison is case-sensitive. A new category gets only its
-            // name here before it is inserted.
+            // matches "News". The == comparison is case-sensitive. A new category is stored through
+            // Save, which gives it a key made from its name and adds it to the cached list.
             categoryName = categoryName.Trim();
 
             var category = AllCategories.Find(c => c.CategoryName == categoryName);
@@ -200,7 +200,7 @@ namespace RA.BAL.Services
             {
                 category = new Category();
                 category.CategoryName = categoryName;
-                this.CategoryPersister.Insert(category);
+                this.Save(category);
             }
 
             return category;
