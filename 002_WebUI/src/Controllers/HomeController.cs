@@ -23,6 +23,7 @@ namespace WebUI.Controllers
             var categoryList = categoryService.GetTopCategoryList(30);
 
             ViewData["Posts"] = blogPostsForThisWeek ?? new DataPage<BlogPostSearchResult>();
+            ViewData["Categories"] = categoryList;
             ViewData["ThisStartDate"] = sundayForThisWeek;
             ViewData["SortBy"] = sortBy;
             ViewData["PageSize"] = pageSize.Value;
