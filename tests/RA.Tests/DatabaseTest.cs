@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using RA.BAL.Services;
@@ -23,17 +24,13 @@ namespace RA.Tests
         }
 
         /// <summary>
-        /// Runs T-SQL on this test's database, for the rows that no service writes
+        /// Adds a blog to this test's database, since no service writes blog profiles
         /// </summary>
-        protected static void Run(string sql)
-        {
-            Server.Database.RunScript(sql);
-        }
-
         protected static Guid AddBlog(string blogName, string feedUrl)
         {
             Guid blogGuid = Guid.NewGuid();
-            Run(string.Format("INSERT INTO BlogProfile (BlogGuid, BlogName, BlogUrl, FeedUrl) VALUES ('{0}', '{1}', 'http://127.0.0.1/{1}', '{2}')", blogGuid, blogName, feedUrl));
+            Server.Database.Execute("INSERT INTO BlogProfile (BlogGuid, BlogName, BlogUrl, FeedUrl) VALUES (@BlogGuid, @BlogName, @BlogUrl, @FeedUrl)",
+                new Dictionary<string, object> { { "@BlogGuid", blogGuid.ToString() }, { "@BlogName", blogName }, { "@BlogUrl", "http://127.0.0.1/" + blogName }, { "@FeedUrl", feedUrl } }, null);
             return blogGuid;
         }
 

@@ -78,7 +78,7 @@ namespace RA.BAL.Persistence
 
         public DataPage<T> GetDataPage<T>(SqlCommand command, int pageIndex, int pageSize)
         {
-            DataPage<T> page = new DataPage<T> { PageIndex = pageIndex, PageSize = pageSize, RecordCount = 0 };
+            DataPage<T> page = new DataPage<T> { PageIndex = pageIndex, PageSize = pageSize };
             IDataMapper mapper = _mapperFactory.GetMapper(typeof(T));
             using (command.Connection)
             {
