@@ -73,12 +73,19 @@ namespace RA.BAL.Persistence
 
         public List<T> GetList<T>(SqlCommand command)
         {
-            return GetDataPage<T>(command, 0, 0).Data;
+            return ReadRows(command, new DataPage<T>(), false).Data;
         }
 
         public DataPage<T> GetDataPage<T>(SqlCommand command, int pageIndex, int pageSize)
         {
-            DataPage<T> page = new DataPage<T> { PageIndex = pageIndex, PageSize = pageSize };
+            return ReadRows(command, new DataPage<T> { PageIndex = pageIndex, PageSize = pageSize }, true);
+        }
+
+        /// <summary>
+        /// Maps each row into the page; a paging query also gives each row the total number of records
+        /// </summary>
+        private DataPage<T> ReadRows<T>(SqlCommand command, DataPage<T> page, bool readRecordCount)
+        {
             IDataMapper mapper = _mapperFactory.GetMapper(typeof(T));
             using (command.Connection)
             {
@@ -87,7 +94,7 @@ namespace RA.BAL.Persistence
                 {
                     while (reader.Read())
                     {
-                        if (pageSize > 0) page.RecordCount = mapper.GetRecordCount(reader);
+                        if (readRecordCount) page.RecordCount = mapper.GetRecordCount(reader);
                         page.Data.Add((T)mapper.GetData(reader));
                     }
                 }
