@@ -57,8 +57,10 @@ namespace RA.Tests
             foreach (BlogPost post in posts)
             {
                 _blogService.Save(post);
-                categoryService.SavePostCategory(post.PostGuid, news);
+                if (post != posts[1])
+                    categoryService.SavePostCategory(post.PostGuid, news);
             }
+            categoryService.SavePostCategory(posts[0].PostGuid, categoryService.GetOrAddCategory("Sport"));
             _blogService.SaveBlogPostScore(posts[0].PostGuid, 4);
 
             DataPage<BlogPostSearchResult> page = _blogService.GetPageOfBlogPostSearchResultsForWeek(
@@ -69,7 +71,9 @@ namespace RA.Tests
             Assert.Equal("monday", top.PostTitle);
             Assert.Equal(4, top.Score);
             Assert.Equal("Ann", top.BlogName);
-            Assert.Equal("News", Assert.Single(top.Categories).CategoryName);
+            Assert.Equal(new[] { "News", "Sport" }, top.Categories.Select(c => c.CategoryName).OrderBy(n => n));
+            Assert.Equal("saturday", Assert.Single(_blogService.GetPageOfBlogPostSearchResultsForWeek(
+                new DateTime(2009, 12, 3), NullValues.NullGuid, 1, 1, BlogService.BlogPostSortOption.ByVote).Data).PostTitle);
         }
 
         [Fact]

@@ -173,13 +173,12 @@ namespace RA.BAL.Services
             DateTime start = startDate.Date;
             DateTime end = startDate.AddDays(7).Date;
 
-            string category = categoryGuid == NullValues.NullGuid ? "" : string.Format("AND (c.CategoryGuid = '{0}')", categoryGuid.ToString());
+            string category = categoryGuid == NullValues.NullGuid ? "" : string.Format("AND (p.PostGuid IN (SELECT c.PostGuid FROM [dbo].[PostCategory] c WHERE c.CategoryGuid = '{0}'))", categoryGuid.ToString());
             string sql = string.Format(@"
                     WITH q1 AS
                     (
                         SELECT ROW_NUMBER() OVER({0}) AS RowNumber, p.*, b.BlogName, b.BlogUrl, b.BlogId, b.Image, CASE WHEN s.Score IS NULL THEN 0 ELSE s.Score END AS Score 
                         FROM [dbo].[BlogPost] p
-                        JOIN [dbo].[PostCategory] c on p.PostGuid = c.PostGuid 
                         JOIN BlogProfile b ON p.BlogGuid = b.BlogGuid 
                         LEFT JOIN [dbo].[BlogPostReputationScore] s on s.PostGuid = p.PostGuid
                         WHERE (p.PostedUtc > @StartUtc AND p.PostedUtc < @EndUtc) {1}  

@@ -56,6 +56,7 @@ namespace RA.BAL.Services
         /// <returns></returns>
         public List<BlogPostVote> GetBlogPostVotesForPostGuidList(List<Guid> postGuidList, Guid userGuid)
         {
+            if (postGuidList.Count == 0) return new List<BlogPostVote>();
             List<string> postGuidParameters = new List<string>();
             for (int i = 0; i < postGuidList.Count; i++)
             {

@@ -41,7 +41,7 @@ namespace RA.BAL.Services
                 builder.AppendFormat("'{0}',",guid);
             }
             string result = builder.ToString();
-            return result.Remove(result.Length - 1);
+            return result.TrimEnd(',');
         }
     }
 }

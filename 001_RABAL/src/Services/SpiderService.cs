@@ -43,35 +43,41 @@ namespace RA.BAL.Services
         {
             //construct a reader
             XmlReaderSettings settings = new XmlReaderSettings();
-            settings.ProhibitDtd = false;
+            settings.DtdProcessing = DtdProcessing.Ignore;
             settings.XmlResolver = null;
             XmlReader reader = XmlReader.Create(blog.FeedUrl,settings);
-            //get the old post urls
-            List<string> oldPostUrls = blogService.GetListOfBlogPostUrls(blog.BlogGuid);
-            
-            //determine the type of formatter .. which one can read
-            SyndicationFeedFormatter formatter = GetFormatter(reader);
-            formatter.ReadFrom(reader);
-            
-            //get the list of items
-            var items = formatter.Feed.Items.ToList<SyndicationItem>();
-            foreach (SyndicationItem item in items)
+            try
             {
-                string postUrl = item.Links[0].Uri.AbsoluteUri;
-                oldPostUrls.Find(delegate(string s)
+                //get the old post urls
+                List<string> oldPostUrls = blogService.GetListOfBlogPostUrls(blog.BlogGuid);
+            
+                //determine the type of formatter .. which one can read
+                SyndicationFeedFormatter formatter = GetFormatter(reader);
+                formatter.ReadFrom(reader);
+            
+                //get the list of items
+                var items = formatter.Feed.Items.ToList<SyndicationItem>();
+                foreach (SyndicationItem item in items)
                 {
-                    return s == postUrl;
-                });
-                if (oldPostUrls.Find(delegate(string s)
-                {
-                    return s == postUrl;
-                }) == null)
-                {
-                    //if item.url is not in oldpoststring list
-                    CreateNewBlogPost(item, blog);
+                    string postUrl = item.Links[0].Uri.AbsoluteUri;
+                    oldPostUrls.Find(delegate(string s)
+                    {
+                        return s == postUrl;
+                    });
+                    if (oldPostUrls.Find(delegate(string s)
+                    {
+                        return s == postUrl;
+                    }) == null)
+                    {
+                        //if item.url is not in oldpoststring list
+                        CreateNewBlogPost(item, blog);
+                    }
                 }
             }
-            reader.Close();
+            finally
+            {
+                reader.Close();
+            }
         }
 
         /// <summary>
@@ -107,7 +113,7 @@ namespace RA.BAL.Services
                 now : item.PublishDate.UtcDateTime;
             dto.PostTitle = item.Title.Text;
             dto.PostUrl = item.Links[0].Uri.AbsoluteUri;
-            dto.PostSummary = item.Summary.Text;
+            dto.PostSummary = item.Summary == null ? NullValues.NullString : item.Summary.Text;
             dto.Score = 0;
 
             //save post
