@@ -16,7 +16,7 @@ http {
     access_log off;
     server {
         listen 127.0.0.1:8080;
-        root $PWD/002_WebUI;
+        root $PWD/WebUI;
         location / {
             include /etc/nginx/fastcgi_params;
             fastcgi_index Default.aspx;
@@ -27,8 +27,8 @@ http {
     }
 }
 EOF
-mono stubs/SqlServer/bin/Debug/net48/SqlServer.exe 14330 001_RABAL/Schema.sql "$@" &
-MONO_IOMAP=all fastcgi-mono-server4 /applications=/:"$PWD/002_WebUI/" /socket=tcp:127.0.0.1:9000 &
+mono stubs/SqlServer/bin/Debug/net48/SqlServer.exe 14330 RA.BAL/Schema.sql "$@" &
+MONO_IOMAP=all fastcgi-mono-server4 /applications=/:"$PWD/WebUI/" /socket=tcp:127.0.0.1:9000 &
 nginx -c "$run/nginx.conf" -g "daemon off;" &
 echo "site: http://127.0.0.1:8080/"
 wait -n
