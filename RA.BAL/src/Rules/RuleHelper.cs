@@ -11,11 +11,8 @@ namespace RA.BAL.Rules
         public static bool IsValidEmail(string email)
         {
             //must match common email pattern
-            bool valid = Regex.IsMatch(email, @"^[A-Z0-9._%-]+@[A-Z0-9.-]+\.[A-Z]{2,4}$",
+            return Regex.IsMatch(email, @"^[A-Z0-9._%-]+@[A-Z0-9.-]+\.[A-Z]{2,4}$",
             RegexOptions.IgnoreCase);
-            if (valid) return true;
-
-            return false;
         }
 
         public static bool IsValidPassword(string password)

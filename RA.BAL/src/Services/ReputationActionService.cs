@@ -44,8 +44,7 @@ namespace RA.BAL.Services
             SqlCommand command = helper.GetSqlCommand(sql);
             command.Parameters.Add(helper.CreateParameter("@PostGuid", postGuid));
             object result = helper.ExecuteScalar(command);
-            int Sum = (result == null || result == DBNull.Value) ? 0 : (int)result;
-            return Sum;
+            return (result == null || result == DBNull.Value) ? 0 : (int)result;
         }
 
         /// <summary>

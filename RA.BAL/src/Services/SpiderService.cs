@@ -60,10 +60,6 @@ namespace RA.BAL.Services
                 foreach (SyndicationItem item in items)
                 {
                     string postUrl = item.Links[0].Uri.AbsoluteUri;
-                    oldPostUrls.Find(delegate(string s)
-                    {
-                        return s == postUrl;
-                    });
                     if (oldPostUrls.Find(delegate(string s)
                     {
                         return s == postUrl;
